@@ -1,0 +1,60 @@
+// Stand-in for the Sentry.Serilog sink package, which is not served here: it hands on to the Sentry SDK.
+using System;
+using Sentry;
+using Sentry.Serilog;
+using Serilog.Configuration;
+using Serilog.Core;
+using Serilog.Events;
+
+namespace Sentry.Serilog
+{
+    public class SentrySerilogOptions : SentryOptions
+    {
+        public LogEventLevel MinimumBreadcrumbLevel { get; set; }
+        public LogEventLevel MinimumEventLevel { get; set; }
+    }
+
+    internal sealed class SentrySink : ILogEventSink, IDisposable
+    {
+        private readonly SentrySerilogOptions options;
+        private readonly IDisposable sdk;
+
+        public SentrySink(SentrySerilogOptions options)
+        {
+            this.options = options;
+            sdk = SentrySdk.Init(options);
+        }
+
+        public void Emit(LogEvent logEvent)
+        {
+            var message = logEvent.RenderMessage();
+            if (logEvent.Level >= options.MinimumEventLevel)
+                SentrySdk.CaptureEvent(new SentryEvent(logEvent.Exception)
+                {
+                    Message = message,
+                    Level = (SentryLevel)Math.Max(0, (int)logEvent.Level - 1)
+                });
+            if (logEvent.Level >= options.MinimumBreadcrumbLevel)
+                SentrySdk.AddBreadcrumb(message);
+        }
+
+        public void Dispose()
+        {
+            SentrySdk.Flush();
+            sdk.Dispose();
+        }
+    }
+}
+
+namespace Serilog
+{
+    public static class SentrySinkExtensions
+    {
+        public static LoggerConfiguration Sentry(this LoggerSinkConfiguration configuration, Action<SentrySerilogOptions> configure)
+        {
+            var options = new SentrySerilogOptions();
+            configure(options);
+            return configuration.Sink(new SentrySink(options));
+        }
+    }
+}
